@@ -128,9 +128,8 @@ public class TitleLayer : LayerBase
 
     private int RandomIdx(List<string> iconList)
     {
-        // Int Range excludes the upper bound, so with Count - 1 the last pool entry is never
-        // drawn.
-        int rndm = Random.Range(0, iconList.Count - 1);
+        // Int Range excludes the upper bound, so Count lets every pool entry be drawn.
+        int rndm = Random.Range(0, iconList.Count);
         string str = iconList[rndm];
 
         string[] val = str.Split(' ');
