@@ -51,7 +51,7 @@ public static class Host
     }
 
     /// <summary>
-    /// One command; each but pref and dump is followed by one frame.
+    /// One command; each but pref, wait and dump is followed by one frame.
     /// </summary>
     public static void Run(string line)
     {

@@ -56,7 +56,7 @@ namespace UnityEngine
                 LoadNow();
             }
 
-            List<MonoBehaviour> live = Behaviours();
+            List<MonoBehaviour> live = Object.FindObjectsOfType<MonoBehaviour>().Where(mb => mb.enabled).ToList();
             foreach (MonoBehaviour mb in live.Where(mb => !mb._started))
             {
                 mb._started = true;
@@ -93,11 +93,6 @@ namespace UnityEngine
             Input.Up.Clear();
         }
 
-        private static List<MonoBehaviour> Behaviours()
-        {
-            return Object.FindObjectsOfType<MonoBehaviour>().Where(mb => mb.enabled).ToList();
-        }
-
         private static void LoadNow()
         {
             string name = _nextScene;
@@ -128,18 +123,16 @@ namespace UnityEngine
             {
                 _toAwake.Add(mb);
             }
-            else if (!mb._awoken && mb.gameObject.activeInHierarchy)
+            else if (mb.gameObject.activeInHierarchy)
             {
-                mb._awoken = true;
                 Call(mb, "Awake");
             }
         }
 
-        internal static bool Call(Component target, string method, params object[] args)
+        internal static void Call(Component target, string method, params object[] args)
         {
             MethodInfo info = target.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
             info?.Invoke(target, info.GetParameters().Length == 0 ? null : args);
-            return info != null;
         }
     }
 
@@ -227,15 +220,6 @@ namespace UnityEngine
         public void SetActive(bool value)
         {
             _active = value;
-            foreach (MonoBehaviour mb in GetAll<MonoBehaviour>())
-            {
-                Engine.Awake(mb);
-            }
-        }
-
-        private IEnumerable<T> GetAll<T>()
-        {
-            return _components.OfType<T>().Concat(transform._children.SelectMany(c => c.gameObject.GetAll<T>()));
         }
 
         /// <summary>
@@ -272,7 +256,6 @@ namespace UnityEngine
 
     public class MonoBehaviour : Behaviour
     {
-        internal bool _awoken;
         internal bool _started;
 
         public void Invoke(string methodName, float time)
@@ -315,7 +298,7 @@ namespace UnityEngine
 
         public IEnumerator GetEnumerator()
         {
-            return _children.ToList().GetEnumerator();
+            return _children.GetEnumerator();
         }
     }
 }
