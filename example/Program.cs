@@ -109,13 +109,15 @@ public static class Host
             {
                 line += " sprite=" + (image.enabled ? image.sprite?.name : "off");
             }
-            if (obj.GetComponent<RawImage>() != null)
+            RawImage rawImage = obj.GetComponent<RawImage>();
+            if (rawImage != null)
             {
-                line += " texture=" + obj.GetComponent<RawImage>().texture?.name;
+                line += " texture=" + rawImage.texture?.name;
             }
-            if (obj.GetComponent<Text>() != null)
+            Text text = obj.GetComponent<Text>();
+            if (text != null)
             {
-                line += " text=" + obj.GetComponent<Text>().text;
+                line += " text=" + text.text;
             }
             Console.WriteLine(line);
         }
