@@ -71,14 +71,11 @@ namespace UnityEngine
             foreach (var invoke in _invokes.Where(i => i.at <= _time + 0.0001f).OrderBy(i => i.at).ToList())
             {
                 _invokes.Remove(invoke);
-                if (!invoke.owner.gameObject._destroyed)
-                {
-                    Call(invoke.owner, invoke.method);
-                }
+                Call(invoke.owner, invoke.method);
             }
             foreach (var co in _routines.ToList())
             {
-                if (co.owner.gameObject._destroyed || !co.routine.MoveNext())
+                if (!co.routine.MoveNext())
                 {
                     _routines.Remove(co);
                 }
@@ -102,6 +99,7 @@ namespace UnityEngine
                 obj._destroyed = true;
                 Objects.Remove(obj);
             }
+            // Objects are destroyed only here, so their pending Invokes and coroutines go with them.
             _invokes.RemoveAll(i => i.owner.gameObject._destroyed);
             _routines.RemoveAll(r => r.owner.gameObject._destroyed);
 
