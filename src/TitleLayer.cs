@@ -71,7 +71,7 @@ public class TitleLayer : LayerBase
         else
         {
             // Each line is space-separated fields; field 0 is compared to the app name and field 5
-            // is a weight, so a line needs at least 6 fields to reach it.
+            // is a weight, so a later line without it goes into no pool.
             string[] strings = request.downloadHandler.text.Split('\n');
 
             int i = 0;
@@ -99,18 +99,23 @@ public class TitleLayer : LayerBase
                     continue;
                 }
 
-                int weight = int.Parse(val[5]);
+                int weight = val.Length > 5 ? int.Parse(val[5]) : 0;
                 for (int j = 0; j < weight; j++) 
                 {
                     iconList.Add(str);
                 }
             }
 
-            // Fills up to four slots; if the pool holds too few distinct apps, RandomIdx recurses
-            // without end.
+            // Fills up to four slots, stopping once every app of the pool is shown, as RandomIdx
+            // would then find none.
             int rest = 4 - _dispIconList.Count;
             for (int i2 = 0; i2 < rest; i2++)
             {
+                if (iconList.TrueForAll(str => _dispIconList.Exists(icon => str.Split(' ')[0].Equals(icon.GetAppId()))))
+                {
+                    break;
+                }
+
                 int index = RandomIdx(iconList);
                 string[] val = iconList[index].Split(' ');
                 _dispIconList.Add(new IconObject(val));

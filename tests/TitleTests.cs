@@ -16,6 +16,7 @@ public class TitleTests : GameTest
         "short line\n" +
         "a0 App0 http://img/icon/a0.png http://store/App0 -\n" +
         "a1 App1 http://img/icon/a1.png http://store/App1 - 3\n" +
+        "a5 App5 http://img/icon/a5.png http://store/App5 -\n" +
         "a2 App2 http://img/icon/a2.png http://store/App2 - 1\n" +
         "a3 App3 http://img/icon/a3.png http://store/App3 - 2\n" +
         "a4 App4 http://img/icon/gone.png http://store/App4 - 1\n";
@@ -57,6 +58,20 @@ public class TitleTests : GameTest
 
         Assert.Equal(new[] { "B0", "B1", "B2", "B3" }, Names().Order());
         Assert.All(Enumerable.Range(0, 4), i => Assert.NotNull(GameObject.Find("Icon" + i)));
+    }
+
+    [Fact]
+    public void PoolOfTooFewAppsLeavesTheOtherSlotsHidden()
+    {
+        string list = "c0 C0 http://img/c0.png http://store/C0 -\n" +
+            "c1 C1 http://img/c1.png http://store/C1 - 2\n";
+        using (new ListServer("/icon/txt/list_ios.txt", list))
+        {
+            Run("load Title", "wait 0.1");
+        }
+
+        Assert.Equal(new[] { "C0", "C1", null, null }, Names());
+        Assert.Null(GameObject.Find("Icon2"));
     }
 
     [Fact]
