@@ -129,6 +129,8 @@ public class TitleLayer : LayerBase
                 dispNo++;
             }
         }
+
+        request.Dispose();
     }
 
     private int RandomIdx(List<string> iconList)
@@ -177,6 +179,8 @@ public class TitleLayer : LayerBase
                 _iconNew.gameObject.SetActive(true);
             }
         }
+
+        req.Dispose();
     }
 
     public void BtnIcon(int idx)

@@ -15,7 +15,7 @@ namespace UnityEngine
 
 namespace UnityEngine.Networking
 {
-    public class UnityWebRequest
+    public class UnityWebRequest : IDisposable
     {
         private static readonly HttpClient _http = new HttpClient { Timeout = TimeSpan.FromSeconds(10) };
 
@@ -51,6 +51,14 @@ namespace UnityEngine.Networking
                 error = e.Message;
             }
             return new AsyncOperation();
+        }
+
+        /// <summary>
+        /// Releases the downloaded data; the request is not read after this.
+        /// </summary>
+        public void Dispose()
+        {
+            downloadHandler = null;
         }
     }
 
