@@ -39,7 +39,7 @@ public class AdManager : MonoBehaviour
     // 組込関数
 
     [RuntimeInitializeOnLoadMethod(RuntimeInitializeLoadType.BeforeSceneLoad)]
-    private static void RuntimeTest()
+    private static void CreateInstance()
     {
         // Awake runs during construction, so the instance is set before any scene script asks for
         // it.
@@ -97,7 +97,7 @@ public class AdManager : MonoBehaviour
         BannerView banner = new BannerView(unit, AdSize.Banner, AdPosition.Top);
 
         AdRequest.Builder builder = new AdRequest.Builder();
-        if ((int)Util.DEBUG_AD_TEST == 1)
+        if (Util.DEBUG_AD_TEST == 1)
         {
             TestMode(ref builder);
         }
@@ -118,7 +118,7 @@ public class AdManager : MonoBehaviour
         }
 
         AdRequest.Builder builder = new AdRequest.Builder();
-        if ((int)Util.DEBUG_AD_TEST == 1)
+        if (Util.DEBUG_AD_TEST == 1)
         {
             TestMode(ref builder);
         }

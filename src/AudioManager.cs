@@ -25,10 +25,10 @@ public class AudioManager : MonoBehaviour
     // 組込関数
 
     [RuntimeInitializeOnLoadMethod(RuntimeInitializeLoadType.BeforeSceneLoad)]
-    private static void RuntimeTest()
+    private static void CreateInstance()
     {
-        GameObject adObj = new GameObject("AudioManager", typeof(AudioManager));
-        if (adObj == null)
+        GameObject audioObj = new GameObject("AudioManager", typeof(AudioManager));
+        if (audioObj == null)
         {
             Debug.Log("AudioManager 初期化失敗");
         }
