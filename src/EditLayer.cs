@@ -45,12 +45,12 @@ public class EditLayer : LayerBase
                 _btnOn = obj.gameObject.GetComponent<Button>();
                 // Listeners are added once per Awake, so creating this layer again does not double
                 // them on the same buttons.
-                _btnOn.GetComponent<Button>().onClick.AddListener(() => {  SoundOn(); });
+                _btnOn.onClick.AddListener(() => {  SoundOn(); });
             }
             else if (obj.name == "BtnSoundOff")
             {
                 _btnOff = obj.gameObject.GetComponent<Button>();
-                _btnOff.GetComponent<Button>().onClick.AddListener(() => {  SoundOff(); });
+                _btnOff.onClick.AddListener(() => {  SoundOff(); });
             }
         }
         DispBtnImg();

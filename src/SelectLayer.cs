@@ -49,7 +49,7 @@ public class SelectLayer : LayerBase
                         // Copied into a local so each lambda keeps its own stage number instead of
                         // the loop variable.
                         int stageNo = i;
-                        obj.gameObject.GetComponent<Button>().GetComponent<Button>().onClick.AddListener(() => {  _canvasBase.GoGame(stageNo); });
+                        obj.gameObject.GetComponent<Button>().onClick.AddListener(() => {  _canvasBase.GoGame(stageNo); });
                         if (i == maxStageNo)
                         {
                             obj.gameObject.GetComponent<Image>().sprite = _btnRed.sprite;
