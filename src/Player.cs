@@ -147,13 +147,13 @@ public class Player : MonoBehaviour
         {
             // Open and close mirror each other: the left hand turns one way and the right the
             // other, both at 100 deg/s.
-            _leftHand.angularVelocity  = -100.0f;
+            _leftHand.angularVelocity  = -_HAND_SPEED;
             _rightHand.angularVelocity = _HAND_SPEED;
         }
         else if (_handSt == _HAND_CLOSE)
         {
             _leftHand.angularVelocity  = _HAND_SPEED;
-            _rightHand.angularVelocity = -100.0f;
+            _rightHand.angularVelocity = -_HAND_SPEED;
         }
 
         foreach (Doll doll in _dollList)
