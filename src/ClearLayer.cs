@@ -17,8 +17,8 @@ public class ClearLayer : LayerBase
     {
         // Name must match the scene object exactly; Find returns null otherwise and the next line
         // throws.
-        Rigidbody2D men17 = GameObject.Find("audien_19").GetComponent<Rigidbody2D>();
-        men17.velocity = new Vector2(-6.0f,  0.5f);
-        men17.angularVelocity = 500.0f;
+        Rigidbody2D audience = GameObject.Find("audien_19").GetComponent<Rigidbody2D>();
+        audience.velocity = new Vector2(-6.0f,  0.5f);
+        audience.angularVelocity = 500.0f;
     }
 }
